@@ -1,0 +1,254 @@
+using Client.model;
+using Client.model.upload;
+using Client.util.HTTP;
+using Microsoft.CSharp.RuntimeBinder;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+namespace Client.util {
+    class UploadThreadUtil {
+
+        // 上传订单的线程列表
+        public static Dictionary<string, Thread> UploadThreads = new Dictionary<string, Thread>();
+
+        public static Queue threadQueue = new Queue();
+
+        private static bool addUploadThread(string threadName, Thread t) {
+            if (!UploadThreads.ContainsKey(threadName))
+            {
+                UploadThreads.Add(threadName, t);
+            }
+            t.Start();
+            return true;
+        }
+
+        public static bool removeUploadThread(string threadName) {
+            Thread t = null;
+            // Returns true only when the name was present and its entry was removed.
+            bool dicb = UploadThreads.TryGetValue(threadName, out t);
+            if (t != null)
+            {
+                t.Abort();
+            }
+           bool  dirb = UploadThreads.Remove(threadName);
+
+           if (dicb)
+           {
+               return dirb;
+           }
+           else
+           {
+               return false;
+           }
+        }
+
+        /// <summary>
+        /// Aborting runs on a separate thread so the caller does not wait on the loop.
+        /// </summary>
+        public static void removeAllUpladThreadWithNew() {
+            Thread thread = new Thread(()=>{
+                removeAllUpladThread();
+            });
+            thread.Start();
+        }
+
+        private static bool removeAllUpladThread() {
+            try
+            {
+                foreach (KeyValuePair<string, Thread> item in UploadThreads)
+                {
+                    Thread t = item.Value;
+                    if (t != null)
+                    {
+                        t.Abort();
+                    }
+                }
+                // Cleared after the loop, because removing entries while enumerating the
+                // dictionary would throw; any exception here makes the method return false.
+                UploadThreads.Clear();
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public static void uploadOrderFiles(OrderInfo orderInfo, dynamic commitpath) {
+
+            // The cap counts entries in UploadThreads, so a slot frees only when a finished thread
+            // removes its own key; a sixth order waits in threadQueue until then.
+            if (UploadThreads.Count >= 5)
+            {
+                threadQueue.Enqueue(new UploadInfo(orderInfo,commitpath));
+            }
+            else
+            {
+                execUpload(orderInfo, commitpath);
+            }
+        }
+
+        public static void execUpload(OrderInfo orderInfo, dynamic commitpath) {
+            Thread t = new Thread(() =>
+            {
+                bool result = false;
+
+                HttpUploader uploader = new HttpUploader(ConnectionInfo.UPLOAD, orderInfo);
+
+                string renderpath = commitpath["renderfiles"];
+                dynamic files = commitpath.externalfiles;
+                bool re;
+
+                if (files == null)
+                {
+                    re = false;
+                }
+                else
+                {
+                    if (files.Count > 0)
+                    {
+                        re = true;
+                    }
+                    else
+                    {
+                        re = false;
+                    }
+                }
+
+                UploadPath uploadpath = null;
+
+                if (renderpath != null && renderpath != "" || re == true)
+                {
+                    // 获得上传路径
+                    try
+                    {
+                        uploadpath = HttpSender.getUploadPath(orderInfo.OrderNumber, renderpath);
+                    }
+                    catch (ThreadAbortException)
+                    {
+                        
+                    }
+                    catch (Exception)
+                    {
+                        Common.afterConnectionProblem();
+                    }
+
+                    // A null path means the request failed or the thread was aborted; the entry is
+                    // removed so the slot is freed, but no queued order is started from this path.
+                    if (uploadpath == null)
+                    {
+                        UploadThreads.Remove(orderInfo.OrderNumber);
+                        return;
+                    }
+
+                    // 获取上传路径成功把did存下
+                    orderInfo.Did = uploadpath.Did;
+                }
+
+                if (renderpath != null && renderpath != "")
+                {
+                    // 上传渲染文件
+                    FileInfo fileInfo = new FileInfo(renderpath);
+                    result = uploader.uploadAllPart(fileInfo, "");
+
+                    if (result)
+                    {
+                        // 返回上传成功，删除本地下载的文件
+                        UploadCacheFileUtil.deleteRenderFile(orderInfo.OrderNumber, commitpath);
+                    }
+
+                }
+
+                if (re)
+                {
+                    // Stops at the first failed file; files uploaded before it have already had
+                    // their local cache deleted.
+                    foreach (JObject file in files)
+                    {
+
+                        if (!uploader.uploadAllPart(new FileInfo(file["file"].ToString()), file["path"].ToString()))
+                        {
+                            result = false;
+                            break;
+                        }
+                        else
+                        {
+                            // Set on every success, so after a full loop the result reflects only
+                            // the external files and can override a failed render upload.
+                            result = true;
+
+                            //返回上传成功，删除本地下载的文件
+                            UploadCacheFileUtil.deleteExternalFile(orderInfo.OrderNumber, commitpath, file["file"].ToString());
+                        }
+                    }
+                }
+
+                // An order with neither a render file nor external files counts as uploaded, so it
+                // still gets the completion receipt and cache cleanup.
+                if ((renderpath == null || renderpath == "") && !re)
+                {
+                    result = true;
+                }
+
+                if (result == false)
+                {
+                    // 返回上传失败
+                    Common.afterConnectionProblem();
+                }
+                else
+                {
+                    // 成功，回执完成
+                    try
+                    {
+                        HttpSender.ensureOrderFilesComplete(orderInfo.OrderNumber);
+                    }
+                    catch (AggregateException)
+                    {
+                        Common.afterConnectionProblem();
+                        return;
+                    }
+                    //返回上传成功，删除本地下载的文件
+                    UploadCacheFileUtil.deleteOrderFiles(orderInfo.OrderNumber);
+                    // 订单任务窗体设置上传进度为上传完成
+                    if (Common.mainForm != null)
+                    {
+                        // Progress is written on the UI thread, since this code runs on the upload
+                        // thread.
+                        if (Common.mainForm.InvokeRequired)
+                        {
+                            MainForm.SetUploadProgressAndSpeed d = Common.mainForm.setUploadProgressAndSpeed;
+                            Common.mainForm.Invoke(d, new object[] { orderInfo.OrderNumber, Fromatter.sizeFormat(orderInfo.CompletedSize) + "/" + Fromatter.sizeFormat(orderInfo.TalolSize), "0B/S" });
+                        }
+                        else
+                        {
+                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Fromatter.sizeFormat(orderInfo.CompletedSize) + "/" + Fromatter.sizeFormat(orderInfo.TalolSize), "0B/S");
+                        }
+                    }
+                    // 弹出提示
+                    Common.Alert("提示", "订单" + orderInfo.OrderNumber + "的文件上传完成");
+                    // 刷新订单列表
+                    Common.RefreshOrder();
+                }
+                UploadThreads.Remove(orderInfo.OrderNumber);
+
+                // Each finishing thread starts at most one queued order, which keeps the running
+                // count at the cap of five once the queue has work.
+                if (threadQueue.Count > 0)
+                {
+                    UploadInfo uploadInfo=(UploadInfo) threadQueue.Dequeue();
+                    execUpload(uploadInfo.OrderInfo, uploadInfo.Commitpath);
+                }
+            });
+
+            // The thread is started even when an entry with this order number already exists; the
+            // dictionary then keeps the earlier thread and only that one is aborted by
+            // removeUploadThread.
+            addUploadThread(orderInfo.OrderNumber, t);
+        }
+
+    }
+}
