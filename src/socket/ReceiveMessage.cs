@@ -63,7 +63,7 @@ namespace Client.socket
         {
             if (packages.Length >= 4)
             {
-                curMessageLength = packages[3] + (packages[2] << 16) + (packages[1] << 8) + packages[0];
+                curMessageLength = (packages[0] << 24) + (packages[1] << 16) + (packages[2] << 8) + packages[3];
                 byte[] body = new byte[packages.Length - 4];
                 Buffer.BlockCopy(packages, 4, body, 0, packages.Length - 4);
                 if (curMessageLength < body.Length)
