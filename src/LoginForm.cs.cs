@@ -175,6 +175,14 @@ namespace Client
             }
             else if (result.status == "01")
             {
+                this.Show();
+
+                //关闭等待窗口
+                if (DevExpress.XtraSplashScreen.SplashScreenManager.Default.IsSplashFormVisible)
+                {
+                    DevExpress.XtraSplashScreen.SplashScreenManager.CloseForm();
+                }
+
                 if (MessageBox.Show(result.detail) == System.Windows.Forms.DialogResult.OK)
                 {
                     System.Diagnostics.Process.Start("iexplore.exe", ConnectionInfo.WEB_BASE_URI+"download.htm");
