@@ -9,4 +9,4 @@ cp stubs/Client.exe.config src/bin/Debug/net48/Client.exe.config
 dotnet stubs/Portal/bin/Debug/net10.0/Portal.dll --urls http://127.0.0.1:8089 &
 portal=$!
 trap 'kill $portal' EXIT
-PATH="$PWD/stubs:$PATH" MONO_IOMAP=all mono src/bin/Debug/net48/Client.exe
+PATH="$PWD/stubs:$PATH" mono src/bin/Debug/net48/Client.exe

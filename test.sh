@@ -12,7 +12,5 @@ portal=$!
 trap 'kill $portal; rm -rf "$work"' EXIT
 until (echo > /dev/tcp/127.0.0.1/8089) 2>/dev/null; do sleep 0.5; done
 runner=$(find "$(dotnet nuget locals global-packages -l | sed 's/^[^/]*//')xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)
-# Results without a DownloadPath setting go to the folder "C:" under the working directory.
-cd "$work" && mkdir C:
-XDG_CONFIG_HOME="$work" IEXPLORE_LOG="$work/iexplore.log" PATH="$root/stubs:$PATH" MONO_IOMAP=all \
+XDG_CONFIG_HOME="$work" IEXPLORE_LOG="$work/iexplore.log" PATH="$root/stubs:$PATH" \
   xvfb-run -a mono "$runner" "$root/tests/Client.Tests/bin/Debug/net48/Client.Tests.dll" "$@"

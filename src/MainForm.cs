@@ -50,6 +50,7 @@ namespace Client
             logoutButton.Click += logoutButton_Click;
             httpTimer.Tick += httpTimer_Tick;
             Shown += MainForm_Shown;
+            Disposed += (sender, e) => httpTimer.Dispose();
         }
 
         private void MainForm_Shown(object sender, EventArgs e)

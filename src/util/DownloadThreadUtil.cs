@@ -21,7 +21,8 @@ namespace Client.util
             {
                 try
                 {
-                    string path = Common.getRegSettings("DownloadPath") + file.name;
+                    // 设置的路径以 \ 结尾，换成本系统的分隔符
+                    string path = Common.getRegSettings("DownloadPath").Replace('\\', Path.DirectorySeparatorChar) + file.name;
                     File.WriteAllBytes(path + ".download", Resources.Client.GetByteArrayAsync(file.url).Result);
                     Common.rename(path + ".download", path);
                     HttpSender.deleteResult(file.trans_id);
