@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
@@ -39,6 +40,8 @@ namespace Client.Tests
                 Client.Properties.Settings.Default[setting.Name] = Convert.ChangeType(setting.Value.ValueXml.InnerText, Client.Properties.Settings.Default.Properties[setting.Name].PropertyType);
             }
             Localizer.Active = new ChineseLocalizer();
+            // Without a DownloadPath setting, results go to the folder "C:" under the working directory.
+            Directory.CreateDirectory("C:");
             ManualResetEvent ready = new ManualResetEvent(false);
             Form created = null;
             Thread thread = new Thread(() =>
@@ -155,6 +158,8 @@ namespace Client.Tests
             });
         }
 
+        private static readonly HashSet<Form> answered = new HashSet<Form>();
+
         /// <summary>Answers the next message box the program shows and gives back its text.</summary>
         public static Task<string> AnswerMessageBox(DialogResult answer)
         {
@@ -163,9 +168,10 @@ namespace Client.Tests
                 DateTime deadline = DateTime.Now.AddSeconds(30);
                 while (DateTime.Now < deadline)
                 {
-                    Form box = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    Form box = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && !answered.Contains(f));
                     if (box != null)
                     {
+                        answered.Add(box);
                         box.BeginInvoke(new MethodInvoker(() => box.DialogResult = answer));
                         return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
                     }

@@ -74,7 +74,7 @@ namespace Client.Tests
             LoginForm form = Login("demo", "demo123");
 
             Assert.Contains("99.0", box.Result);
-            Assert.Contains(ConnectionInfo.WEB_BASE_URI + "download.htm", BrowserLog());
+            Assert.True(Eventually(() => BrowserLog().Contains(ConnectionInfo.WEB_BASE_URI + "download.htm")));
             Assert.True(Ui(() => form.Visible));
             Assert.False(Status.isLogin);
         }
