@@ -161,6 +161,20 @@ namespace DevExpress.XtraEditors
     {
         public LabelControl() { AutoSize = true; BackColor = Color.Transparent; Appearance = new AppearanceObject(this); }
         public AppearanceObject Appearance { get; }
+
+        // Raised once the new size is settled: under Mono, a SizeChanged handler that moves the label
+        // while its size is being set is undone by the next layout.
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            if (IsHandleCreated)
+            {
+                BeginInvoke(new Action(() => base.OnSizeChanged(e)));
+            }
+            else
+            {
+                base.OnSizeChanged(e);
+            }
+        }
     }
 
     public class SimpleButton : Button
@@ -221,8 +235,8 @@ namespace DevExpress.XtraEditors
         public TextEdit()
         {
             Properties = new RepositoryItemTextEdit(this);
-            ContextMenuStrip = new ContextMenuStrip();
-            ContextMenuStrip.Opening += (s, e) => BuildMenu();
+            ContextMenu = new ContextMenu();
+            ContextMenu.Popup += (s, e) => BuildMenu();
             BuildMenu();
         }
 
@@ -231,21 +245,21 @@ namespace DevExpress.XtraEditors
 
         private void BuildMenu()
         {
-            ContextMenuStrip.Items.Clear();
+            ContextMenu.MenuItems.Clear();
             AddItem(StringId.TextEditMenuUndo, Undo);
-            ContextMenuStrip.Items.Add(new ToolStripSeparator());
+            ContextMenu.MenuItems.Add("-");
             AddItem(StringId.TextEditMenuCut, Cut);
             AddItem(StringId.TextEditMenuCopy, Copy);
             AddItem(StringId.TextEditMenuPaste, Paste);
             AddItem(StringId.TextEditMenuDelete, () => SelectedText = "");
-            ContextMenuStrip.Items.Add(new ToolStripSeparator());
+            ContextMenu.MenuItems.Add("-");
             AddItem(StringId.TextEditMenuSelectAll, SelectAll);
         }
 
         private void AddItem(StringId id, Action action)
         {
             string caption = Localizer.Active == null ? id.ToString() : Localizer.Active.GetLocalizedString(id);
-            ContextMenuStrip.Items.Add(caption, null, (s, e) => action());
+            ContextMenu.MenuItems.Add(caption, (s, e) => action());
         }
     }
 }

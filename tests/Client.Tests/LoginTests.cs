@@ -121,9 +121,9 @@ namespace Client.Tests
         public void The_text_box_menu_reads_the_registered_localizer()
         {
             LoginForm form = Ui(() => new LoginForm());
-            ContextMenuStrip menu = Ui(() => Field<TextEdit>(form, "username").ContextMenuStrip);
+            ContextMenu menu = Ui(() => Field<TextEdit>(form, "username").ContextMenu);
 
-            string[] captions = Ui(() => menu.Items.OfType<ToolStripMenuItem>().Select(i => i.Text).ToArray());
+            string[] captions = Ui(() => menu.MenuItems.Cast<MenuItem>().Select(i => i.Text).Where(t => t != "-").ToArray());
 
             Assert.Equal(new[] { "撤销", "剪切", "复制", "粘贴", "删除", "全部选择" }, captions);
         }
