@@ -225,20 +225,31 @@ namespace DevExpress.XtraEditors
         public int MaxLength { get { return owner.MaxLength; } set { owner.MaxLength = value; } }
         public char PasswordChar { get { return owner.PasswordChar; } set { owner.PasswordChar = value; } }
         public bool AutoHeight { get { return owner.AutoSize; } set { owner.AutoSize = value; } }
-        public string NullValuePrompt { get; set; }
-        public bool NullValuePromptShowForEmptyValue { get; set; }
+        public string NullValuePrompt { get { return owner.Prompt.Text; } set { owner.Prompt.Text = value; owner.ShowPrompt(); } }
+        public bool NullValuePromptShowForEmptyValue { get { return showForEmpty; } set { showForEmpty = value; owner.ShowPrompt(); } }
+        private bool showForEmpty;
     }
 
-    /// <summary>A text box whose right-click menu takes its captions from Localizer.Active.</summary>
+    /// <summary>A text box whose right-click menu takes its captions from Localizer.Active, and that shows
+    /// its NullValuePrompt in grey over its empty text while it has no focus.</summary>
     public class TextEdit : TextBox
     {
+        internal readonly Label Prompt = new Label { AutoSize = true, ForeColor = Color.Gray, Visible = false };
+
         public TextEdit()
         {
             Properties = new RepositoryItemTextEdit(this);
             ContextMenu = new ContextMenu();
             ContextMenu.Popup += (s, e) => BuildMenu();
             BuildMenu();
+            Prompt.Click += (s, e) => Focus();
+            Controls.Add(Prompt);
         }
+
+        internal void ShowPrompt() { Prompt.Visible = Properties.NullValuePromptShowForEmptyValue && Text == "" && !Focused; }
+        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); ShowPrompt(); }
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); ShowPrompt(); }
+        protected override void OnLostFocus(EventArgs e) { base.OnLostFocus(e); ShowPrompt(); }
 
         public RepositoryItemTextEdit Properties { get; }
         public object MenuManager { get; set; }
