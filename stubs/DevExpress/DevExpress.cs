@@ -221,13 +221,13 @@ namespace DevExpress.XtraEditors
     public class RepositoryItemTextEdit : RepositoryItem
     {
         private readonly TextEdit owner;
+        private bool showForEmpty;
         public RepositoryItemTextEdit(TextEdit owner) : base(owner) { this.owner = owner; }
         public int MaxLength { get { return owner.MaxLength; } set { owner.MaxLength = value; } }
         public char PasswordChar { get { return owner.PasswordChar; } set { owner.PasswordChar = value; } }
         public bool AutoHeight { get { return owner.AutoSize; } set { owner.AutoSize = value; } }
         public string NullValuePrompt { get { return owner.Prompt.Text; } set { owner.Prompt.Text = value; owner.ShowPrompt(); } }
         public bool NullValuePromptShowForEmptyValue { get { return showForEmpty; } set { showForEmpty = value; owner.ShowPrompt(); } }
-        private bool showForEmpty;
     }
 
     /// <summary>A text box whose right-click menu takes its captions from Localizer.Active, and that shows
