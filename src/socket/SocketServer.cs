@@ -16,16 +16,19 @@ namespace Client.socket
         {
             this.socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint ie = new IPEndPoint(IPAddress.Parse(ConnectionInfo.LOCALHOST_IP), port);
-            socket.Bind(ie);
-            socket.Listen(20);
-            Console.WriteLine("Waiting connections...");
 
             try
             {
+                socket.Bind(ie);
+                socket.Listen(20);
+                Console.WriteLine("Waiting connections...");
                 while (true)
                 {
                     Socket clientSocket = socket.Accept();
-                    clientSockets.Add(clientSocket);
+                    lock (clientSockets)
+                    {
+                        clientSockets.Add(clientSocket);
+                    }
                     Console.WriteLine("Connected...");
                     ReceiveMessage rm = new ReceiveMessage();
                     rm.start(clientSocket);
@@ -45,10 +48,13 @@ namespace Client.socket
         }
         public void stop()
         { 
-            foreach(Socket s in this.clientSockets){
-                s.Close();
+            lock (clientSockets)
+            {
+                foreach(Socket s in this.clientSockets){
+                    s.Close();
+                }
+                this.clientSockets.Clear();
             }
-            this.clientSockets.Clear();
             if (this.socket != null) 
             {
                 this.socket.Close();

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using Client.model;
 using Client.util;
@@ -32,6 +34,23 @@ namespace Client.Tests
             using (TcpClient plugin = new TcpClient())
             {
                 plugin.Connect(ConnectionInfo.LOCALHOST_IP, ConnectionInfo.SOCKET_SERVER_PORT);
+            }
+        }
+
+        [Fact]
+        public void A_plugin_port_held_by_another_program_leaves_the_client_running()
+        {
+            TcpListener other = new TcpListener(IPAddress.Parse(ConnectionInfo.LOCALHOST_IP), ConnectionInfo.SOCKET_SERVER_PORT);
+            other.Start();
+            try
+            {
+                LoginForm form = Login("demo", "demo123");
+                Thread.Sleep(1000);
+                Assert.Equal(DialogResult.OK, Ui(() => form.DialogResult));
+            }
+            finally
+            {
+                other.Stop();
             }
         }
 
