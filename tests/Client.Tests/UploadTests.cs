@@ -118,6 +118,11 @@ namespace Client.Tests
             HttpSender.ensureOrderFilesComplete(second);
             Assert.True(Eventually(() => Status(second) == "渲染完成"));
             Assert.Contains(scene + "\t" + 11 * MiB + "\t" + hash, Result(second));
+
+            // A chunk or a registration that the portal refuses fails the file.
+            OrderInfo refused = new OrderInfo { OrderNumber = second, Did = "unknown" };
+            Assert.False(new HttpUploader(ConnectionInfo.UPLOAD, refused).uploadAllPart(new FileInfo(NewFile("new.max", 100)), ""));
+            Assert.False(new HttpUploader(ConnectionInfo.UPLOAD, refused).uploadAllPart(new FileInfo(scene), ""));
         }
 
         [Fact]

@@ -184,7 +184,10 @@ namespace Client.util.HTTP
         /// <param name="option">0代表源文件 1代表优化文件</param>
         public bool uploadAllPart(FileInfo fileInfo,string option)
         {
-
+            // A file moved or deleted since the order was made cannot be uploaded.
+            if (!fileInfo.Exists) {
+                return false;
+            }
             string hashCode = Common.getHashCode(fileInfo.FullName);
             CheckHashResponse response = null;
             try
@@ -197,11 +200,13 @@ namespace Client.util.HTTP
                 return false;
             }
             // Server already holds this hash: the whole length counts as done and a zero-length
-            // request registers the file for this order.
+            // request registers the file for this order; a refused registration fails the file.
             if (response.exist)
             {
                 orderInfo.CompletedSize += fileInfo.Length;
-                upload(0, 0, null, 0, hashCode, fileInfo.FullName,option);
+                if (!upload(0, 0, null, 0, hashCode, fileInfo.FullName,option)) {
+                    return false;
+                }
                 if (Common.mainForm != null)
                 {
                     if (Common.mainForm.InvokeRequired)
@@ -236,12 +241,16 @@ namespace Client.util.HTTP
                 long count      = partialzSize / partSize;
                 for (int i = 0; i < count; i++)
                 {
-                    // A failed chunk is not retried and the loop continues, so the server may
-                    // receive later ranges after a gap.
+                    // A failed chunk is not retried: the file fails, and a later upload resumes from
+                    // the offset the server holds.
                     if (upload(seek + partSize * i, partSize, fileInfo, totalSize, hashCode, fileInfo.FullName,option))
                     {
                         complieteSize   += partSize;
                         orderInfo.CompletedSize += partSize;
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 long last       = partialzSize % partSize;
@@ -251,6 +260,10 @@ namespace Client.util.HTTP
                     complieteSize   += last;
                     orderInfo.CompletedSize += last;
                     
+                }
+                else
+                {
+                    return false;
                 }
                 return true;
             }
