@@ -137,11 +137,10 @@ namespace Client.util {
                         Common.afterConnectionProblem();
                     }
 
-                    // A null path means the request failed or the thread was aborted; the entry is
-                    // removed so the slot is freed, but no queued order is started from this path.
+                    // A null path means the request failed; the slot is freed for a queued order.
                     if (uploadpath == null)
                     {
-                        UploadThreads.Remove(orderInfo.OrderNumber);
+                        endUploadThread(orderInfo.OrderNumber);
                         return;
                     }
 
@@ -177,9 +176,9 @@ namespace Client.util {
                         }
                         else
                         {
-                            // Set on every success, so after a full loop the result reflects only
-                            // the external files and can override a failed render upload.
-                            result = true;
+                            // Stays false after a failed render upload; with no render file, true
+                            // once every external file is up.
+                            result = result || renderpath == null || renderpath == "";
 
                             //返回上传成功，删除本地下载的文件
                             UploadCacheFileUtil.deleteExternalFile(orderInfo.OrderNumber, commitpath, file["file"].ToString());
@@ -209,6 +208,7 @@ namespace Client.util {
                     catch (AggregateException)
                     {
                         Common.afterConnectionProblem();
+                        endUploadThread(orderInfo.OrderNumber);
                         return;
                     }
                     //返回上传成功，删除本地下载的文件
@@ -233,21 +233,28 @@ namespace Client.util {
                     // 刷新订单列表
                     Common.RefreshOrder();
                 }
-                UploadThreads.Remove(orderInfo.OrderNumber);
-
-                // Each finishing thread starts at most one queued order, which keeps the running
-                // count at the cap of five once the queue has work.
-                if (threadQueue.Count > 0)
-                {
-                    UploadInfo uploadInfo=(UploadInfo) threadQueue.Dequeue();
-                    execUpload(uploadInfo.OrderInfo, uploadInfo.Commitpath);
-                }
+                endUploadThread(orderInfo.OrderNumber);
             });
 
             // The thread is started even when an entry with this order number already exists; the
             // dictionary then keeps the earlier thread and only that one is aborted by
             // removeUploadThread.
             addUploadThread(orderInfo.OrderNumber, t);
+        }
+
+        // Each finishing thread frees its slot and starts at most one queued order, which keeps the
+        // running count at the cap of five once the queue has work.
+        private static void endUploadThread(string orderNumber)
+        {
+            UploadThreads.Remove(orderNumber);
+            lock (threadQueue)
+            {
+                if (threadQueue.Count > 0)
+                {
+                    UploadInfo uploadInfo=(UploadInfo) threadQueue.Dequeue();
+                    execUpload(uploadInfo.OrderInfo, uploadInfo.Commitpath);
+                }
+            }
         }
 
     }

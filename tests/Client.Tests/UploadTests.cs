@@ -170,6 +170,45 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void A_missing_scene_fails_the_order_and_keeps_its_record_though_its_texture_went_up()
+        {
+            Start();
+            JObject commitpath = Commitpath(Path.Combine(folder, "moved.max"), NewFile("a.png", 4000));
+            string order = HttpSender.commitOrder(new JObject(new JProperty("commitpath", commitpath)).ToString());
+            commitpath["totalSize"] = 4000;
+            UploadCacheFileUtil.addOrderFiles(order, commitpath.ToString());
+
+            UploadThreadUtil.uploadOrderFiles(new OrderInfo { OrderNumber = order, TalolSize = 4000 }, commitpath);
+
+            Assert.True(Eventually(() => !UploadThreadUtil.UploadThreads.ContainsKey(order)));
+            Assert.True(File.Exists(UploadCacheFileUtil.getFileBasePath() + order));
+            Assert.Equal("上传中", Status(order));
+        }
+
+        [Fact]
+        public void Orders_that_fail_for_want_of_the_portal_keep_their_records_and_free_their_slots_for_the_queue()
+        {
+            MainForm main = Start();
+            JObject scene = Commitpath(NewFile("scene.max", 100)), empty = Commitpath("");
+            string first = HttpSender.commitOrder(new JObject(new JProperty("commitpath", scene)).ToString());
+            string queued = HttpSender.commitOrder(new JObject(new JProperty("commitpath", empty)).ToString());
+            UploadCacheFileUtil.addOrderFiles(queued, empty.ToString());
+            Resources.uri = new Uri("http://127.0.0.1:9/");
+            Resources.reset();
+
+            // The first fails at its upload path, the queued one at its completion receipt.
+            UploadThreadUtil.threadQueue.Enqueue(new Client.model.upload.UploadInfo(new OrderInfo { OrderNumber = queued }, empty));
+            UploadThreadUtil.execUpload(new OrderInfo { OrderNumber = first, TalolSize = 100 }, scene);
+
+            Assert.True(Eventually(() => UploadThreadUtil.threadQueue.Count == 0));
+            // The queued order's thread is registered just after it leaves the queue.
+            Thread.Sleep(1000);
+            Assert.True(Eventually(() => UploadThreadUtil.UploadThreads.Count == 0));
+            Assert.True(File.Exists(UploadCacheFileUtil.getFileBasePath() + queued));
+            Assert.DoesNotContain(Alerts(main), a => a.Contains("上传完成"));
+        }
+
+        [Fact]
         public void An_order_without_balance_or_in_another_form_asks_and_creates_nothing()
         {
             Start("poor", "poor123");

@@ -230,15 +230,15 @@ namespace Client.util.HTTP
             return path;
         }
         /// <summary>
-        /// Fire-and-forget: the task is not awaited, so failures and the response go unobserved and
-        /// the method returns before the request finishes.
+        /// Waits for the request, so a connection failure surfaces as AggregateException; the
+        /// response is not inspected.
         /// </summary>
         public static void ensureOrderFilesComplete(string orderNumber)
         {
-            Resources.Client.GetAsync(ConnectionInfo.ENSURE_UPLOAD_COMPLETE + orderNumber);
+            HttpResponseMessage response = Resources.Client.GetAsync(ConnectionInfo.ENSURE_UPLOAD_COMPLETE + orderNumber).Result;
         }
         /// <summary>
-        /// Like ensureOrderFilesComplete, this posts without waiting or checking the result.
+        /// Fire-and-forget: this posts without waiting or checking the result.
         /// </summary>
         public static void ensureTrainsFilesComplete(EnsureRequest ensureRequest)
         {
