@@ -40,6 +40,8 @@ namespace Client.socket
                 }
                 catch (Exception e)
                 {
+                    client.Close();
+                    MessageBox.Show("处理插件消息失败：" + e.Message);
                 }
             });
             t.Start();

@@ -209,6 +209,17 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void An_order_the_client_cannot_read_is_reported()
+        {
+            Start();
+            var notice = AnswerMessageBox(DialogResult.OK);
+
+            Send(Message("{\"commitpath\":{\"renderfiles\":\"\",\"externalfiles\":[\"a.png\"]}}"), 4);
+
+            Assert.StartsWith("处理插件消息失败", notice.Result);
+        }
+
+        [Fact]
         public void An_order_without_balance_or_in_another_form_asks_and_creates_nothing()
         {
             Start("poor", "poor123");
