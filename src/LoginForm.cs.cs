@@ -246,9 +246,19 @@ namespace Client
                     stream.Close();
                     reader.Close();
 
-                    //将其解析为对象
-                    JObject jsonObj = JObject.Parse(json);
-                    long totalSize=(long)jsonObj["totalSize"];
+                    //将其解析为对象，无法读取的记录删除
+                    JObject jsonObj;
+                    long totalSize;
+                    try
+                    {
+                        jsonObj = JObject.Parse(json);
+                        totalSize=(long)jsonObj["totalSize"];
+                    }
+                    catch (Exception)
+                    {
+                        File.Delete(file.FullName);
+                        continue;
+                    }
 
                     //获取文件中所有没有被传入OSS的文件大小
                     long filesSize = UploadCacheFileUtil.getOrderMunberFilesSize(file.Name, jsonObj);

@@ -159,8 +159,12 @@ namespace Client.Tests
             UploadCacheFileUtil.deleteRenderFile(order, commitpath);
             Assert.Single(File.ReadAllLines(UploadCacheFileUtil.getFileBasePath() + order));
             Ui(() => { socket.SocketServerFactory.stopListenThread(); Client.model.Status.isLogin = false; });
+            // A record left empty, as by a client closed while writing it, is dropped.
+            File.WriteAllText(UploadCacheFileUtil.getFileBasePath() + "DD0", "");
 
             Start();
+
+            Assert.False(File.Exists(UploadCacheFileUtil.getFileBasePath() + "DD0"));
 
             Assert.True(Eventually(() => !File.Exists(UploadCacheFileUtil.getFileBasePath() + order)));
             Assert.True(Eventually(() => Status(order) == "渲染完成"));
