@@ -12,6 +12,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -338,7 +339,15 @@ namespace Client
 
                     if (passwordRecord.Checked)
                     {
-                        password.Text = user.password;
+                        try
+                        {
+                            password.Text = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(user.password), null, DataProtectionScope.CurrentUser));
+                        }
+                        catch (Exception)
+                        {
+                            //旧版本保存的明文密码，下次登录时加密保存
+                            password.Text = user.password;
+                        }
                     }
                 }
 
@@ -364,8 +373,8 @@ namespace Client
 
                 if (user.isRecordPassword)
                 {
-                   
-                    user.password = password.Text;
+                    //密码只以当前系统用户的加密形式保存
+                    user.password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password.Text), null, DataProtectionScope.CurrentUser));
                 }else
                 {
                     user.password = "";

@@ -120,6 +120,7 @@ namespace Client.Tests
         {
             Login("demo", "demo123", autoLogin: true);
             Ui(() => StopListener());
+            Assert.DoesNotContain("demo123", File.ReadAllText(ConnectionInfo.DATA_PATH + "data.bin"));
 
             LoginForm second = Ui(() => Common.loginForm = new LoginForm());
             Assert.Equal("demo123", Ui(() => Field<TextEdit>(second, "password").Text));
