@@ -76,13 +76,13 @@ namespace Client
         {
             if (!Status.isLogin)
             {
-                //处理跨线程异常
-                Control.CheckForIllegalCrossThreadCalls = false;
-                Common.loginForm.Visible = true;
-                Common.loginForm.WindowState = FormWindowState.Normal;
-                Common.loginForm.Activate();
-                //还原处理线程异常
-                Control.CheckForIllegalCrossThreadCalls = true;
+                //回调在线程池线程上，交给界面线程显示窗口
+                Common.loginForm.BeginInvoke(new MethodInvoker(() =>
+                {
+                    Common.loginForm.Visible = true;
+                    Common.loginForm.WindowState = FormWindowState.Normal;
+                    Common.loginForm.Activate();
+                }));
             }
             else
             {

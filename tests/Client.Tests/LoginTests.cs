@@ -138,6 +138,16 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void A_second_start_before_login_brings_the_login_window_back()
+        {
+            LoginForm form = Ui(() => { Common.loginForm = new LoginForm(); Common.loginForm.Show(); Common.loginForm.WindowState = FormWindowState.Minimized; Common.loginForm.Hide(); return Common.loginForm; });
+
+            Program.ProgramStart.Set();
+
+            Assert.True(Eventually(() => form.Visible && form.WindowState == FormWindowState.Normal));
+        }
+
+        [Fact]
         public void The_text_box_menu_reads_the_registered_localizer()
         {
             LoginForm form = Ui(() => new LoginForm());
