@@ -29,7 +29,7 @@ namespace Client.util
                 case StringId.TabHeaderButtonClose:
                     return "关闭";
                 default:
-                    return "";
+                    return base.GetLocalizedString(id);
             }
         }
     }

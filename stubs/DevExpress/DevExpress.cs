@@ -151,7 +151,7 @@ namespace DevExpress.XtraEditors.Controls
     {
         public static Localizer Active { get; set; }
         public abstract string Language { get; }
-        public abstract string GetLocalizedString(StringId id);
+        public virtual string GetLocalizedString(StringId id) { return id.ToString(); }
     }
 }
 
