@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Client.model;
 using Client.util;
 using DevExpress.XtraEditors;
+using DevExpress.XtraSplashScreen;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Xunit;
@@ -95,6 +96,7 @@ namespace Client.Tests
             Assert.Contains("99.0", box.Result);
             Assert.True(Eventually(() => BrowserLog().Contains(ConnectionInfo.WEB_BASE_URI + "download.htm")));
             Assert.True(Ui(() => form.Visible));
+            Assert.Null(SplashScreenManager.Default);
             Assert.False(Status.isLogin);
         }
 
