@@ -90,7 +90,7 @@ namespace Client.Tests
                 Assert.Contains(file + "\t" + new FileInfo(file).Length + "\t" + Common.getHashCode(file), result);
             }
             Assert.False(File.Exists(UploadCacheFileUtil.getFileBasePath() + order));
-            string size = Fromatter.sizeFormat(new FileInfo(scene).Length + 8000);
+            string size = Formatter.sizeFormat(new FileInfo(scene).Length + 8000);
             Assert.True(Eventually(() => main.Controls.OfType<ListView>().Single().Items[order].SubItems[2].Text == size + "/" + size));
         }
 

@@ -124,7 +124,7 @@ namespace Client.util.HTTP
                         // over 20,000,000 ticks (2 s) is 2,500,000 B/s.
                         if (time != 0 && bytesCount !=0)speed = (long)(bytesCount / (time / 10000000.0));
 
-                        Console.WriteLine(time + "~" + bytesCount + "~" + Fromatter.sizeFormat(speed) + "/S");
+                        Console.WriteLine(time + "~" + bytesCount + "~" + Formatter.sizeFormat(speed) + "/S");
 
                         int percent     = e.ProgressPercentage;
                         Console.WriteLine(percent);
@@ -133,11 +133,11 @@ namespace Client.util.HTTP
                         if (Common.mainForm.InvokeRequired)
                         {
                             MainForm.SetUploadProgressAndSpeed setProgressAndSpeed = Common.mainForm.setUploadProgressAndSpeed;
-                            Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Fromatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Fromatter.sizeFormat(orderInfo.TalolSize), Fromatter.sizeFormat(speed)+"/S");
+                            Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), Formatter.sizeFormat(speed)+"/S");
                         }
                         else
                         {
-                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Fromatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Fromatter.sizeFormat(orderInfo.TalolSize), Fromatter.sizeFormat(speed) + "/S");
+                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), Formatter.sizeFormat(speed) + "/S");
                         }
                     }
 
@@ -212,11 +212,11 @@ namespace Client.util.HTTP
                     if (Common.mainForm.InvokeRequired)
                     {
                         MainForm.SetUploadProgressAndSpeed setProgressAndSpeed = Common.mainForm.setUploadProgressAndSpeed;
-                        Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Fromatter.sizeFormat(orderInfo.CompletedSize) + "/" + Fromatter.sizeFormat(orderInfo.TalolSize), "0.0B/S");
+                        Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), "0.0B/S");
                     }
                     else
                     {
-                        Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Fromatter.sizeFormat(orderInfo.CompletedSize) + "/" + Fromatter.sizeFormat(orderInfo.TalolSize), "0.0B/S");
+                        Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), "0.0B/S");
                     }
                 }
                 

@@ -1,6 +1,6 @@
 namespace Client.util
 {
-    class Fromatter
+    class Formatter
     {
         /// <summary>
         /// 文件大小，保留一位小数，如 0.0B、1.5KB、10.0MB
