@@ -63,7 +63,7 @@ namespace Client
             //设置panel颜色
            this.panelControl1.BackColor = Color.FromArgb(50,255,255,255);
             //初始化登录窗口监听程序启动的线程
-           ThreadPool.RegisterWaitForSingleObject(Client.Program.ProgramStart, OnProgamStarted, null, -1, false);
+           ThreadPool.RegisterWaitForSingleObject(Client.Program.ProgramStart, OnProgramStarted, null, -1, false);
 
         }
 
@@ -72,7 +72,7 @@ namespace Client
         /// </summary>
         /// <param name="state"></param>
         /// <param name="timeout"></param>
-        private void OnProgamStarted(Object state,bool timeout)
+        private void OnProgramStarted(Object state,bool timeout)
         {
             if (!Status.isLogin)
             {
@@ -88,7 +88,7 @@ namespace Client
             {
                 if (Common.mainForm != null)
                 {
-                    Common.mainForm.OnProgamStarted(state, timeout);
+                    Common.mainForm.OnProgramStarted(state, timeout);
                 }
             }
 

@@ -190,7 +190,7 @@ namespace Client
         /// <summary>
         ///  程序再次启动时显示主窗口
         /// </summary>
-        public void OnProgamStarted(object state, bool timeout)
+        public void OnProgramStarted(object state, bool timeout)
         {
             BeginInvoke(new MethodInvoker(() =>
             {
