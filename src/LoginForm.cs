@@ -233,7 +233,7 @@ namespace Client
         //检测上次关闭时是否有文件没有被上传，若有的话，重新上传
         private void loadFileToUpload()
         {
-            UploadThreadUtil.removeAllUpladThreadWithNew();
+            UploadThreadUtil.removeAllUploadThreadWithNew();
             DirectoryInfo folder=new DirectoryInfo(UploadCacheFileUtil.getFileBasePath());
             if (folder.Exists)
             {

@@ -168,7 +168,7 @@ namespace Client
             Status.isLogin = false;
             httpTimer.Stop();
             SocketServerFactory.stopListenThread();
-            UploadThreadUtil.removeAllUpladThreadWithNew();
+            UploadThreadUtil.removeAllUploadThreadWithNew();
             Resources.reset();
             Hide();
             Common.loginForm = new LoginForm();

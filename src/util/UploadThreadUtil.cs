@@ -49,14 +49,14 @@ namespace Client.util {
         /// <summary>
         /// Aborting runs on a separate thread so the caller does not wait on the loop.
         /// </summary>
-        public static void removeAllUpladThreadWithNew() {
+        public static void removeAllUploadThreadWithNew() {
             Thread thread = new Thread(()=>{
-                removeAllUpladThread();
+                removeAllUploadThread();
             });
             thread.Start();
         }
 
-        private static bool removeAllUpladThread() {
+        private static bool removeAllUploadThread() {
             try
             {
                 foreach (KeyValuePair<string, Thread> item in UploadThreads)

@@ -97,7 +97,7 @@ namespace Client.Tests
                 Resources.reset();
             });
             UploadThreadUtil.threadQueue.Clear();
-            UploadThreadUtil.removeAllUpladThreadWithNew();
+            UploadThreadUtil.removeAllUploadThreadWithNew();
         }
 
         public static void Ui(Action action)
