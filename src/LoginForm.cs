@@ -262,7 +262,7 @@ namespace Client
                     }
 
                     //获取文件中所有没有被传入OSS的文件大小
-                    long filesSize = UploadCacheFileUtil.getOrderMunberFilesSize(file.Name, jsonObj);
+                    long filesSize = UploadCacheFileUtil.getOrderNumberFilesSize(file.Name, jsonObj);
 
                     if (filesSize > 0)
                     {

@@ -148,7 +148,7 @@ namespace Client.socket
 
                             JObject commitpath = json.commitpath;
 
-                            long totalSize = UploadCacheFileUtil.getOrderMunberFilesSize(r, commitpath);
+                            long totalSize = UploadCacheFileUtil.getOrderNumberFilesSize(r, commitpath);
                             if (totalSize > 0)
                             {
                                 commitpath["totalSize"] = totalSize;

@@ -29,7 +29,7 @@ namespace Client.util
         /// <summary>
         /// 记录中尚未上传的渲染文件与外部文件的总大小
         /// </summary>
-        public static long getOrderMunberFilesSize(string orderNumber, JObject commitpath)
+        public static long getOrderNumberFilesSize(string orderNumber, JObject commitpath)
         {
             long size = fileSize((string)commitpath["renderfiles"]);
             JArray externalfiles = commitpath["externalfiles"] as JArray;
