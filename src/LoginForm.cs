@@ -268,7 +268,7 @@ namespace Client
                     {
                         OrderInfo info = new OrderInfo();
                         info.OrderNumber = file.Name;
-                        info.TalolSize = totalSize;
+                        info.TotalSize = totalSize;
                         info.CompletedSize = totalSize - filesSize;
                         UploadThreadUtil.uploadOrderFiles(info,jsonObj);
 

@@ -6,7 +6,7 @@ namespace Client.model
     public class OrderInfo
     {
         public string OrderNumber { get; set; }
-        public long TalolSize { get; set; }
+        public long TotalSize { get; set; }
         public long CompletedSize { get; set; }
         public string Did { get; set; }
     }

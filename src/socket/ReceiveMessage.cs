@@ -159,7 +159,7 @@ namespace Client.socket
                                 {
                                     OrderNumber = r,
                                     CompletedSize = 0,
-                                    TalolSize = totalSize,
+                                    TotalSize = totalSize,
                                 };
                                 Common.Alert("提示", "任务" + r + "创建成功，开始上传。");
                                 Common.RefreshOrder();

@@ -221,11 +221,11 @@ namespace Client.util {
                         if (Common.mainForm.InvokeRequired)
                         {
                             MainForm.SetUploadProgressAndSpeed d = Common.mainForm.setUploadProgressAndSpeed;
-                            Common.mainForm.Invoke(d, new object[] { orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), "0B/S" });
+                            Common.mainForm.Invoke(d, new object[] { orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TotalSize), "0B/S" });
                         }
                         else
                         {
-                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), "0B/S");
+                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TotalSize), "0B/S");
                         }
                     }
                     // 弹出提示

@@ -101,7 +101,7 @@ namespace Client.Tests
             string scene = NewFile("scene.max", 11 * MiB);
             string hash = Common.getHashCode(scene);
             string first = HttpSender.commitOrder(new JObject(new JProperty("commitpath", Commitpath(scene))).ToString());
-            OrderInfo order = new OrderInfo { OrderNumber = first, TalolSize = 11 * MiB, Did = HttpSender.getUploadPath(first, scene).Did };
+            OrderInfo order = new OrderInfo { OrderNumber = first, TotalSize = 11 * MiB, Did = HttpSender.getUploadPath(first, scene).Did };
             HttpUploader uploader = new HttpUploader(ConnectionInfo.UPLOAD, order);
             // The first chunk, as a client closed mid-upload left it.
             uploader.upload(0, 10 * MiB, new FileInfo(scene), 11 * MiB, hash, scene, "");
@@ -113,7 +113,7 @@ namespace Client.Tests
             Assert.True(HttpSender.checkHashCode(hash).exist);
 
             string second = HttpSender.commitOrder(new JObject(new JProperty("commitpath", Commitpath(scene))).ToString());
-            OrderInfo again = new OrderInfo { OrderNumber = second, TalolSize = 11 * MiB, Did = HttpSender.getUploadPath(second, scene).Did };
+            OrderInfo again = new OrderInfo { OrderNumber = second, TotalSize = 11 * MiB, Did = HttpSender.getUploadPath(second, scene).Did };
             Assert.True(new HttpUploader(ConnectionInfo.UPLOAD, again).uploadAllPart(new FileInfo(scene), ""));
             HttpSender.ensureOrderFilesComplete(second);
             Assert.True(Eventually(() => Status(second) == "渲染完成"));
@@ -133,7 +133,7 @@ namespace Client.Tests
             {
                 JObject commitpath = Commitpath(NewFile("scene" + i + ".max", 2 * MiB));
                 string number = HttpSender.commitOrder(new JObject(new JProperty("commitpath", commitpath)).ToString());
-                return new { info = new OrderInfo { OrderNumber = number, TalolSize = 2 * MiB }, commitpath };
+                return new { info = new OrderInfo { OrderNumber = number, TotalSize = 2 * MiB }, commitpath };
             }).ToList();
 
             foreach (var order in orders)
@@ -182,7 +182,7 @@ namespace Client.Tests
             commitpath["totalSize"] = 4000;
             UploadCacheFileUtil.addOrderFiles(order, commitpath.ToString());
 
-            UploadThreadUtil.uploadOrderFiles(new OrderInfo { OrderNumber = order, TalolSize = 4000 }, commitpath);
+            UploadThreadUtil.uploadOrderFiles(new OrderInfo { OrderNumber = order, TotalSize = 4000 }, commitpath);
 
             Assert.True(Eventually(() => !UploadThreadUtil.UploadThreads.ContainsKey(order)));
             Assert.True(File.Exists(UploadCacheFileUtil.getFileBasePath() + order));
@@ -202,7 +202,7 @@ namespace Client.Tests
 
             // The first fails at its upload path, the queued one at its completion receipt.
             UploadThreadUtil.threadQueue.Enqueue(new Client.model.upload.UploadInfo(new OrderInfo { OrderNumber = queued }, empty));
-            UploadThreadUtil.execUpload(new OrderInfo { OrderNumber = first, TalolSize = 100 }, scene);
+            UploadThreadUtil.execUpload(new OrderInfo { OrderNumber = first, TotalSize = 100 }, scene);
 
             Assert.True(Eventually(() => UploadThreadUtil.threadQueue.Count == 0));
             // The queued order's thread is registered just after it leaves the queue.

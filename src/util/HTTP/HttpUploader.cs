@@ -133,11 +133,11 @@ namespace Client.util.HTTP
                         if (Common.mainForm.InvokeRequired)
                         {
                             MainForm.SetUploadProgressAndSpeed setProgressAndSpeed = Common.mainForm.setUploadProgressAndSpeed;
-                            Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), Formatter.sizeFormat(speed)+"/S");
+                            Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Formatter.sizeFormat(orderInfo.TotalSize), Formatter.sizeFormat(speed)+"/S");
                         }
                         else
                         {
-                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), Formatter.sizeFormat(speed) + "/S");
+                            Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize+e.BytesTransferred) + "/" + Formatter.sizeFormat(orderInfo.TotalSize), Formatter.sizeFormat(speed) + "/S");
                         }
                     }
 
@@ -212,11 +212,11 @@ namespace Client.util.HTTP
                     if (Common.mainForm.InvokeRequired)
                     {
                         MainForm.SetUploadProgressAndSpeed setProgressAndSpeed = Common.mainForm.setUploadProgressAndSpeed;
-                        Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), "0.0B/S");
+                        Common.mainForm.Invoke(setProgressAndSpeed, orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TotalSize), "0.0B/S");
                     }
                     else
                     {
-                        Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TalolSize), "0.0B/S");
+                        Common.mainForm.setUploadProgressAndSpeed(orderInfo.OrderNumber, Formatter.sizeFormat(orderInfo.CompletedSize) + "/" + Formatter.sizeFormat(orderInfo.TotalSize), "0.0B/S");
                     }
                 }
                 
