@@ -29,9 +29,9 @@ namespace Client.socket
                         if (size == 0)
                             break;
 
-                        byte[] bufferrd = new byte[size];
-                        Array.Copy(b, 0, bufferrd, 0, size);
-                        sepatatePackages(Combine(received, bufferrd));
+                        byte[] buffered = new byte[size];
+                        Array.Copy(b, 0, buffered, 0, size);
+                        separatePackages(Combine(received, buffered));
                     }
                 }
                 catch (SocketException ex)
@@ -61,7 +61,7 @@ namespace Client.socket
             return all;
 
         }
-        private bool sepatatePackages(byte[] packages)
+        private bool separatePackages(byte[] packages)
         {
             if (packages.Length >= 4)
             {
@@ -76,7 +76,7 @@ namespace Client.socket
                     Buffer.BlockCopy(body, curMessageLength, others, 0, body.Length - curMessageLength);
                     createTask(realBody);
                     received = new byte[0];
-                    return sepatatePackages(others);
+                    return separatePackages(others);
                 }
                 else if (curMessageLength == body.Length)
                 {
