@@ -27,15 +27,15 @@ namespace Client.util.HTTP
         private HttpClient httpClient;
         private OrderInfo orderInfo;
 
-        private long last                   = 0;
+        private long lastTicks              = 0;
         private long lastBytesTransferred   = 0;
-        private int i                       = 0;
+        private int progressEvents          = 0;
 
         /// <summary>
         /// Bytes of the current file counted as done, including the resume offset the server
         /// reported.
         /// </summary>
-        public long complieteSize { get; set; }
+        public long completeSize { get; set; }
 
         public HttpUploader(Uri uri,OrderInfo orderInfo) {
             handler                     = new HttpClientHandler();
@@ -54,7 +54,7 @@ namespace Client.util.HTTP
 
         }
 
-        public bool upload(long start, long offset, FileInfo fileInfo, long size,string hashCode,string filePath,string option)
+        public bool upload(long start, long length, FileInfo fileInfo, long size,string hashCode,string filePath,string option)
         {
              // The cookie is added per call so a session id renewed after construction is still
              // sent.
@@ -62,7 +62,7 @@ namespace Client.util.HTTP
             HttpRequestMessage request   = new HttpRequestMessage();
             MultipartFormDataContent content = new MultipartFormDataContent();
             StringContent startContent      = new StringContent(start.ToString()),
-                finishContent               = new StringContent( (start+offset).ToString()),
+                finishContent               = new StringContent( (start+length).ToString()),
                 sizeContent                 = new StringContent(size.ToString()),
                 sha1Content                 = new StringContent(hashCode),
                 orderNumberContent          = new StringContent(orderInfo.OrderNumber),
@@ -75,7 +75,7 @@ namespace Client.util.HTTP
                 using (FileStream stream = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read))
                 {
                     stream.Position = start;
-                    byte[] body = new byte[offset];
+                    byte[] body = new byte[length];
                     // A single Read may return fewer bytes than asked; the rest of the buffer
                     // would stay zero.
                     stream.Read(body, 0, body.Length);
@@ -97,25 +97,25 @@ namespace Client.util.HTTP
             request.Headers.Clear();
             // Speed state is reset per chunk because BytesTransferred restarts at zero for each
             // request.
-            last                = 0;
+            lastTicks           = 0;
             lastBytesTransferred = 0;
-            i = 0;
-            EventHandler<System.Net.Http.Handlers.HttpProgressEventArgs> httpProgressEventArgs = new EventHandler<System.Net.Http.Handlers.HttpProgressEventArgs>((sender, e) =>
+            progressEvents = 0;
+            EventHandler<System.Net.Http.Handlers.HttpProgressEventArgs> progressHandler = new EventHandler<System.Net.Http.Handlers.HttpProgressEventArgs>((sender, e) =>
             {
                 try
                 {
 
                     long count = e.BytesTransferred;
-                    i               += 1;
+                    progressEvents  += 1;
                     // Only every 1000th progress event is reported, to limit console output and UI
                     // Invoke calls.
-                    if (i % 1000 == 0)
+                    if (progressEvents % 1000 == 0)
                     {
 
                         long now            = DateTime.Now.Ticks;
                         long time           = 0;//两次报告的时间差
-                        if (last > 0) time  = now - last;
-                        last                = now;
+                        if (lastTicks > 0) time = now - lastTicks;
+                        lastTicks           = now;
                         long bytesCount     = 0;
                         if(lastBytesTransferred>0)bytesCount = count - lastBytesTransferred;
                         lastBytesTransferred = count;
@@ -149,7 +149,7 @@ namespace Client.util.HTTP
            
             // The handler is attached per request and removed in finally, so handlers from earlier
             // chunks do not stay attached to the shared ProgressMessageHandler.
-            progressMessageHandler.HttpSendProgress += httpProgressEventArgs;
+            progressMessageHandler.HttpSendProgress += progressHandler;
             HttpResponseMessage response = null;
             try
             {
@@ -172,7 +172,7 @@ namespace Client.util.HTTP
             }
             finally
             {
-                progressMessageHandler.HttpSendProgress -= httpProgressEventArgs;
+                progressMessageHandler.HttpSendProgress -= progressHandler;
             }
             Console.WriteLine(response.Content.ReadAsStringAsync().Result);
             if (response != null && response.IsSuccessStatusCode)
@@ -229,23 +229,23 @@ namespace Client.util.HTTP
                 // seek is the byte offset the server already has, so upload resumes from there.
                 long seek      = long.Parse(response.seek);
                 orderInfo.CompletedSize += seek;
-                long partialzSize = totalSize - seek;
-                complieteSize   += seek;
+                long partialSize = totalSize - seek;
+                completeSize   += seek;
                 // An offset beyond the local file length means the server copy does not match this
                 // file.
-                if (partialzSize < 0) {
+                if (partialSize < 0) {
                     return false;
                 }
                 // e.g. 25 MiB remaining gives count 2 full 10 MiB chunks, then a 5 MiB tail from
                 // the modulo below.
-                long count      = partialzSize / partSize;
+                long count      = partialSize / partSize;
                 for (int i = 0; i < count; i++)
                 {
                     // A failed chunk is not retried: the file fails, and a later upload resumes from
                     // the offset the server holds.
                     if (upload(seek + partSize * i, partSize, fileInfo, totalSize, hashCode, fileInfo.FullName,option))
                     {
-                        complieteSize   += partSize;
+                        completeSize   += partSize;
                         orderInfo.CompletedSize += partSize;
                     }
                     else
@@ -253,11 +253,11 @@ namespace Client.util.HTTP
                         return false;
                     }
                 }
-                long last       = partialzSize % partSize;
+                long last       = partialSize % partSize;
                 if(last > 0)
                 if (upload(seek + count * partSize, last, fileInfo, totalSize, hashCode, fileInfo.FullName,option))
                 {
-                    complieteSize   += last;
+                    completeSize   += last;
                     orderInfo.CompletedSize += last;
                     
                 }
