@@ -65,7 +65,6 @@ namespace Client.util.HTTP
                 finishContent               = new StringContent( (start+length).ToString()),
                 sizeContent                 = new StringContent(size.ToString()),
                 sha1Content                 = new StringContent(hashCode),
-                orderNumberContent          = new StringContent(orderInfo.OrderNumber),
                 absolutePathContent         = new StringContent(filePath),
                 optionContent               = new StringContent(option);
             // With null fileInfo no file part is sent; this is used to register a file the server
