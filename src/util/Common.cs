@@ -136,7 +136,7 @@ namespace Client.util
             }
         }
 
-        public static String Md5Encript(String str)
+        public static String Md5Encrypt(String str)
         {
             String cl = str;
             String pwd = "";
@@ -152,7 +152,7 @@ namespace Client.util
         }
 
         public static String pwdEncoding() {
-            char[] rsp = Common.Md5Encript(UserInfo.currentUser.password).ToCharArray();
+            char[] rsp = Common.Md5Encrypt(UserInfo.currentUser.password).ToCharArray();
             String seed =String.Empty;
             for (int i = 0; i < 4; i++)//Guid.NewGuid().ToString()随机种子计算128位必须用循环
             {
