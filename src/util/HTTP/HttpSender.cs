@@ -180,18 +180,18 @@ namespace Client.util.HTTP
 
         public static QueryTaskDetailResponseBody queryTaskDetail(QueryTaskDetailRequestBody queryTaskDetailRequestBody)
         {
-            QueryTaskDetailResponseBody queryTaskDetailResponseBodyBody = null;
+            QueryTaskDetailResponseBody queryTaskDetailResponseBody = null;
             HttpClient httpClient = Resources.Client;
             HttpResponseMessage response = httpClient.PostAsJsonAsync<QueryTaskDetailRequestBody>("portal/client!showMission.action", queryTaskDetailRequestBody).Result;
             if (response.IsSuccessStatusCode)
             {
-                queryTaskDetailResponseBodyBody = response.Content.ReadAsAsync<QueryTaskDetailResponseBody>().Result;
+                queryTaskDetailResponseBody = response.Content.ReadAsAsync<QueryTaskDetailResponseBody>().Result;
             }
             else if (response.StatusCode.ToString() == ConnectionInfo.SESSION_INVALID)
             {
                 Common.afterSessionProblem();
             }
-            return queryTaskDetailResponseBodyBody;
+            return queryTaskDetailResponseBody;
         }
 
 
