@@ -77,7 +77,7 @@ namespace Client.Tests
         {
             string order = NewOrder();
 
-            HttpSender.ensureTrainsFilesComplete(new EnsureRequest { trans_id = order });
+            HttpSender.ensureTransFilesComplete(new EnsureRequest { trans_id = order });
 
             Assert.True(Eventually(() => Detail(order).status == "渲染完成"));
         }

@@ -240,7 +240,7 @@ namespace Client.util.HTTP
         /// <summary>
         /// Fire-and-forget: this posts without waiting or checking the result.
         /// </summary>
-        public static void ensureTrainsFilesComplete(EnsureRequest ensureRequest)
+        public static void ensureTransFilesComplete(EnsureRequest ensureRequest)
         {
             Resources.Client.PostAsJsonAsync("portal/client!uploadOver.action", ensureRequest);
         }
