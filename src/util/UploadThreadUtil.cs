@@ -29,16 +29,16 @@ namespace Client.util {
         public static bool removeUploadThread(string threadName) {
             Thread t = null;
             // Returns true only when the name was present and its entry was removed.
-            bool dicb = UploadThreads.TryGetValue(threadName, out t);
+            bool found = UploadThreads.TryGetValue(threadName, out t);
             if (t != null)
             {
                 t.Abort();
             }
-           bool  dirb = UploadThreads.Remove(threadName);
+           bool removed = UploadThreads.Remove(threadName);
 
-           if (dicb)
+           if (found)
            {
-               return dirb;
+               return removed;
            }
            else
            {
@@ -101,27 +101,27 @@ namespace Client.util {
 
                 string renderpath = commitpath["renderfiles"];
                 dynamic files = commitpath.externalfiles;
-                bool re;
+                bool hasExternalFiles;
 
                 if (files == null)
                 {
-                    re = false;
+                    hasExternalFiles = false;
                 }
                 else
                 {
                     if (files.Count > 0)
                     {
-                        re = true;
+                        hasExternalFiles = true;
                     }
                     else
                     {
-                        re = false;
+                        hasExternalFiles = false;
                     }
                 }
 
                 UploadPath uploadpath = null;
 
-                if (renderpath != null && renderpath != "" || re == true)
+                if (renderpath != null && renderpath != "" || hasExternalFiles == true)
                 {
                     // 获得上传路径
                     try
@@ -162,7 +162,7 @@ namespace Client.util {
 
                 }
 
-                if (re)
+                if (hasExternalFiles)
                 {
                     // Stops at the first failed file; files uploaded before it have already had
                     // their local cache deleted.
@@ -188,7 +188,7 @@ namespace Client.util {
 
                 // An order with neither a render file nor external files counts as uploaded, so it
                 // still gets the completion receipt and cache cleanup.
-                if ((renderpath == null || renderpath == "") && !re)
+                if ((renderpath == null || renderpath == "") && !hasExternalFiles)
                 {
                     result = true;
                 }
